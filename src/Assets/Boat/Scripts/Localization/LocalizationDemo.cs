@@ -1,0 +1,28 @@
+using UnityEngine;
+using Assets.CommonB;
+
+namespace Assets.Boat.Scripts.Localization
+{
+	[ExecuteInEditMode]
+	public class LocalizationDemo : LocalizationBase<TextAsset>
+	{
+		public TextMeshSet toCatalog;
+		public TextMeshSet toMarket;
+		public bool isFree;
+
+		public override void Execute(TextAsset unit)
+		{
+			// Returns only when both targets are missing; if just one is set, the assignment to
+			// the other still runs.
+			if (!toCatalog && !toMarket)
+			{
+				return;
+			}
+			var reader = new KeyValueReader();
+			reader.Parse(unit.text);
+			toCatalog.text = reader["catalog"];
+			// Shows the "download" text when isFree is set and the "buy" text otherwise.
+			toMarket.text = reader[isFree ? "download" : "buy"];
+		}
+	}
+}
