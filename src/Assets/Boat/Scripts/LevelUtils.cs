@@ -26,6 +26,19 @@ namespace Assets.Boat.Scripts
         }
 
         /// <summary>
+        /// The single symbols of a caption or excess list, skipping commas and whitespace, so
+        /// "a, bc" yields "a", "b" and "c". Null gives an empty array.
+        /// </summary>
+        public static string[] Split(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return new string[0];
+            }
+            return text.Where(ch => ch != ',' && !char.IsWhiteSpace(ch)).Select(ch => ch.ToString()).ToArray();
+        }
+
+        /// <summary>
         /// True only for a single character that is not an ASCII digit, so "A" and "+" qualify but
         /// "AB" and "7" do not.
         /// </summary>

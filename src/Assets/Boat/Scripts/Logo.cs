@@ -34,7 +34,7 @@ namespace Assets.Boat.Scripts
 			Analytics.LogEvent("tomenu");
 			btnPlay.SetActive(false);
 			progressView.SetActive(true);
-			AsyncOperation loadLevelAsync = Application.LoadLevelAsync(Main.Scripts.SceneSelector.GetSceneName(nextScene));
+			AsyncOperation loadLevelAsync = Application.LoadLevelAsync(Assets.Main.Scripts.SceneSelector.GetSceneName(nextScene));
 			SceneLoader.AddCurrentSceneToStack();
 			StartCoroutine(LoadSceneCoroutine(loadLevelAsync));
 		}

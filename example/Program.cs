@@ -1,0 +1,59 @@
+using System;
+using Assets.Common.IKP.Scripts;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The start: does Unity's part. Registers and builds the scenes, loads scene_start, then reads
+    /// one command a line from standard input (see README).
+    /// Options: --platform NAME, --editor, --login NAME --kid ID, --prefs FILE.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Host.Reset();
+            string login = null, kid = null;
+            for (var i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--platform": Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i], true); break;
+                    case "--editor": Host.isEditor = true; break;
+                    case "--login": login = args[++i]; break;
+                    case "--kid": kid = args[++i]; break;
+                    case "--prefs": Host.prefsFile = args[++i]; break;
+                    default:
+                        Console.Error.WriteLine("unknown option " + args[i]);
+                        return 2;
+                }
+            }
+            if (login != null)
+            {
+                IKP.Instance.SignIn(login, kid ?? "0");
+            }
+            Scenes.Register();
+            Host.LoadScene("scene_start");
+            Host.Step(Driver.Frame);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                Console.WriteLine("> " + line);
+                try
+                {
+                    var shown = Driver.Run(line);
+                    if (shown != null)
+                    {
+                        Console.Write(shown);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                }
+            }
+            return 0;
+        }
+    }
+}
