@@ -373,6 +373,7 @@ namespace Example
             var boatGo = Go("Boat", field);
             boatGo.tag = "Player";
             var body = boatGo.AddComponent<Rigidbody>();
+            body.drag = 0.5f;
             Box(boatGo, 200, 120);
             var boat = boatGo.AddComponent<Assets.Boat.Scripts.Boat>();
             boat.tBase = Go("Base", boatGo).transform;
@@ -598,8 +599,8 @@ namespace Example
         {
             var go = Go("Constructor", game);
             var menu = go.AddComponent<ConstructorMenu>();
-            var root = Go("Root", go);
-            menu.constructorRoot = root.transform;
+            var root = go;
+            menu.constructorRoot = go.transform;
             var scrollZone = Go("ScrollZone", root, 0, -284, 1);
             Box(scrollZone, 1024, 200);
             menu.itemAnchor = Go("ItemAnchor", root, -512, -284).transform;
