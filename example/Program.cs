@@ -35,7 +35,7 @@ namespace Example
             }
             Scenes.Register();
             Host.LoadScene("scene_start");
-            Host.Step(Driver.Frame);
+            Driver.Wait(0.1f);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
