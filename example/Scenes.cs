@@ -457,7 +457,7 @@ namespace Example
             Button("Close", payGo, 250, 150, 60, 60);
             payGo.SetActive(false);
 
-            var planet = BuildPlanet(menu);
+            var planet = BuildPlanet(levelSelectGo);
             guiCamera.gameObject.AddComponent<RatioFlexibleCameraScaler>().flexibleCamera = guiFlexible;
             var scaler = guiCamera.GetComponent<RatioFlexibleCameraScaler>();
             scaler.customAnchorOnIPhone = true;
@@ -505,7 +505,7 @@ namespace Example
             demoLoc.toMarket = marketLabel;
             demoLoc.units = Languages.Select(l => (UnityEngine.Object)LangText(l)).ToArray();
 
-            var switcherGo = Go("LangSwitcher", menu);
+            var switcherGo = Go("LangSwitcher", levelSelectGo);
             var switcher = switcherGo.AddComponent<LangSwitcher>();
             Box(switcherGo, 80, 80);
             Anchored(switcher, EdgeHor.Right, EdgeVert.Top, -60, -60);
@@ -564,9 +564,9 @@ namespace Example
         /// <summary>
         /// The promo panel "for parents" with the child paths that OurAppsLocalization looks up.
         /// </summary>
-        static GameObject BuildPlanet(GameObject menu)
+        static GameObject BuildPlanet(GameObject levelSelect)
         {
-            var go = Go("OurAppPlanet", menu);
+            var go = Go("OurAppPlanet", levelSelect);
             Pic(go, "to_parents", 160, 80);
             Box(go, 160, 80);
             Anchored(go.transform, EdgeHor.Left, EdgeVert.Bottom, 100, 60);

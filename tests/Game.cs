@@ -52,8 +52,11 @@ namespace Tests
 
         public static void FitBoat(int index = 0)
         {
+            // Outside training the menu turns to the next part's page on its own after a while.
             Driver.Drag(Parts + "base" + index, Dock);
+            Driver.Wait(3.2f);
             Driver.Drag(Parts + "mast" + index, Dock);
+            Driver.Wait(3.2f);
             Driver.Drag(Parts + "sail" + index, Dock);
         }
 

@@ -146,9 +146,10 @@ namespace UnityEngine
             }
         }
 
+        // Unity leaves the order between scripts undefined; here the newest component runs first.
         static void CallAll(string message)
         {
-            foreach (var c in components.ToList())
+            foreach (var c in Enumerable.Reverse(components.ToList()))
                 if (c is MonoBehaviour m && m.started && m.onState && !m.destroyed && FindMethod(m.GetType(), message) != null)
                     Call(m, message);
         }

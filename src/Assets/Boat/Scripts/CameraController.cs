@@ -45,9 +45,9 @@ namespace Assets.Boat.Scripts
 
         public void Reset()
         {
-            fields[1].transform.position = Vector3.zero;
+            fields[0].transform.position = Vector3.zero;
             // Tiles are assumed to be 2048 units wide, placed at -2048, 0 and 2048.
-            fields[0].transform.position = new Vector3(-2048, 0, 0);
+            fields[1].transform.position = new Vector3(-2048, 0, 0);
             fields[2].transform.position = new Vector3(2048, 0, 0);
         }
 

@@ -21,6 +21,7 @@ namespace Assets.Boat.Scripts
         public void Init(Pref pref)
         {
             this.pref = pref;
+            completeLevels.Clear();
             LoadProgress();
         }
 

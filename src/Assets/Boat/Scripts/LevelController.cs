@@ -19,9 +19,10 @@ namespace Assets.Boat.Scripts
         public AudioClip soundOnPlayVoice;
 
         /// <summary>
-        /// Distance along x between two spawned objects.
+        /// Distance along x between two spawned objects, as a part of the game camera's width. At
+        /// 0.8 the training's ant is still the newest object when the boat has taken f0.
         /// </summary>
-        public float spacing = 500f;
+        public float spacing = 0.8f;
 
         /// <summary>
         /// How far beyond the camera's right edge objects appear, and beyond its left edge they
@@ -170,7 +171,7 @@ namespace Assets.Boat.Scripts
             }
 
             float right = RightEdge() + margin;
-            float step = Mathf.Max(spacing, 1f);
+            float step = Mathf.Max(spacing * boat.gameCamera.width, 1f);
             while (nextSpawnX <= right && !finished)
             {
                 SpawnNext(nextSpawnX);

@@ -200,7 +200,7 @@ namespace Assets.Boat.Scripts
         /// </summary>
         private string GetLevelsKey()
         {
-            var lang = prefs.GetString("lang", string.Empty);
+            var lang = prefs.GetString("lang", "ru");
             return string.Format("{0}_{1}", UNLOCKED_LEVELS, lang);
         }
 

@@ -1,0 +1,215 @@
+using System.Linq;
+using Assets.Boat.Scripts;
+using Assets.CommonB;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class PlayTests
+    {
+        const string C = "Gui/Game/Constructor", Hand = "Gui/Game/Training/HandRoot/Hand";
+
+        static Rigidbody Body => Game.Get<Rigidbody>("MainGame/Field/Boat");
+        static ConstructorItem Item(string name) => Game.Get<ConstructorItem>(Game.Parts + name);
+
+        internal static void Play(int group, int level)
+        {
+            Game.ToBoat();
+            Game.Get<Main>("Main").StartLevel(group, level);
+            Game.FitBoat(1);
+            Driver.Call(C, "Play");
+        }
+
+        internal static void Sail(string until)
+        {
+            for (int i = 0; i < 900 && !Game.Logged(until); i++)
+            {
+                if (Body.velocity.x == 0)
+                {
+                    Driver.Swipe(300, 0);
+                }
+                Host.Step(Driver.Frame);
+            }
+        }
+
+        static void Slide(float dx)
+        {
+            Host.mousePosition = Driver.ScreenPoint(Driver.Find(C + "/ScrollZone"));
+            Host.MouseButton(true);
+            Host.Step(Driver.Frame);
+            Host.mousePosition += new Vector3(dx, 0, 0);
+            Host.Step(Driver.Frame);
+            Host.MouseButton(false);
+            Driver.Wait(1.2f);
+        }
+
+        [Fact]
+        public void ConstructorFitsDroppedPartsTurnsPagesAndPlaysWhenIdle()
+        {
+            Game.ToBoat();
+            Game.Get<Main>("Main").StartLevel(0, 0);
+            var boat = Game.Get<Boat>("MainGame/Field/Boat");
+            Driver.Drag(Game.Parts + "base2", "Gui/Game/Hud/Back");
+            Assert.True(Item("base2").IsActive());
+            Assert.Equal(1f, boat.speed);
+            Driver.Drag(Game.Parts + "base1", Game.Dock);
+            Assert.Equal(new[] { 2.5f, 2.75f }, new[] { boat.speed, boat.mobility });
+            Assert.True(Game.Active("MainGame/Field/Boat/Base/model_base1(Clone)"));
+            Driver.Wait(3.2f);
+            Assert.Equal(-1024f, Game.Get<Transform>(Game.Parts.TrimEnd('/')).localPosition.x);
+            Driver.Drag(Game.Parts + "mast1", Game.Dock);
+            Driver.Wait(3.2f);
+            Driver.Drag(Game.Parts + "sail1", Game.Dock);
+            Assert.True(Game.Active(C + "/Play"));
+            Driver.Wait(3.2f);
+            Assert.True(Game.Get<MainGame>("MainGame").IsPlay());
+        }
+
+        [Fact]
+        public void MastOnlyAfterAHullSailOnlyAfterAMastAndLockedPartsStay()
+        {
+            Game.ToBoat();
+            Game.Get<Main>("Main").StartLevel(0, 0);
+            var menu = Game.Get<ConstructorMenu>(C);
+            Slide(-300);
+            Driver.Drag(Game.Parts + "mast1", Game.Dock);
+            Assert.False(menu.IsPartInstalled(BoatPart.BoatPartType.Mast));
+            Slide(300);
+            Driver.Drag(Game.Parts + "base1", Game.Dock);
+            Driver.Drag(Game.Parts + "base2", Game.Dock);
+            Assert.True(Item("mast1").available);
+            Assert.False(Item("sail1").available);
+            menu.UnlockItems(2);
+            Slide(-300);
+            Driver.Drag(Game.Parts + "mast2", Game.Dock);
+            Assert.False(menu.IsPartInstalled(BoatPart.BoatPartType.Mast));
+            Assert.True(Game.Active(Game.Parts + "mast2/Lock(Clone)"));
+            Driver.Drag(Game.Parts + "mast1", Game.Dock);
+            Assert.True(Item("sail1").available);
+        }
+
+        [Fact]
+        public void SwipesSailThroughABarrierToAStopWhileCameraAndTilesFollow()
+        {
+            Play(0, 3);
+            var body = Body;
+            Driver.Swipe(300, 0);
+            Assert.Equal(1000f, body.velocity.x);
+            bool barrier = false;
+            for (int i = 0; i < 900 && !Game.Logged("audio: play stop"); i++)
+            {
+                if (i == 30 || i == 60)
+                {
+                    Driver.Swipe(300, 0);
+                }
+                var v = body.velocity.x;
+                Host.Step(Driver.Frame);
+                barrier |= v > 100 && body.velocity.x > 0.4f * v && body.velocity.x < 0.6f * v;
+            }
+            Assert.True(barrier && Game.Logged("audio: play stop"));
+            Assert.Equal(Vector3.zero, body.velocity);
+            var cam = Game.Get<Camera>("GameCamera").transform.position.x;
+            Assert.Equal(Driver.Find("MainGame/Field/Boat/PointOfView").transform.position.x, cam);
+            var tiles = Driver.Find("MainGame/Field/Background").transform.Cast<Transform>().Select(t => t.position.x).ToList();
+            Assert.True(cam > 2048 && tiles.Max() > 2048, string.Join(",", tiles));
+            Assert.Contains(tiles, x => System.Math.Abs(x - (cam - 512)) <= 1024);
+            Assert.Contains(tiles, x => System.Math.Abs(x - (cam + 512)) <= 1024);
+            Driver.Swipe(0, 100);
+            Assert.Equal(new Vector3(0, 625, 0), body.velocity);
+        }
+
+        [Fact]
+        public void KickPushesWithSpeedWhileSwipesLastElseSteersWithMobility()
+        {
+            Play(0, 0);
+            var ship = Game.Get<ShipController>("Ship");
+            var body = Body;
+            ship.restrictSwipes = true;
+            ship.swipeLeft = 1;
+            System.Func<float, float, Vector3> kick = (x, y) =>
+            {
+                body.velocity = Vector3.zero;
+                ship.Kick(new Vector3(x, y, 0));
+                return body.velocity;
+            };
+            Assert.Equal(new Vector3(550, 20, 0), kick(100, 20));
+            Assert.Equal(0, ship.swipeLeft);
+            Assert.Equal(Vector3.zero, kick(100, 20));
+            Assert.Equal(new Vector3(0, 187.5f, 0), kick(50, 30));
+            Assert.Equal(new Vector3(0, 125, 0), kick(-100, 20));
+            Assert.Equal(Vector3.zero, kick(-100, 0));
+            Assert.Equal(Vector3.zero, kick(6, 6));
+        }
+
+        [Fact]
+        public void PauseFreezesTheFieldResumeThawsItRestartRebuildsAndBackLeaves()
+        {
+            Play(0, 0);
+            Driver.Swipe(300, 0);
+            Driver.Wait(0.5f);
+            var body = Body;
+            var music = Game.Get<AudioSource>("MainGame/Music");
+            var water = Game.Get<Float>("MainGame/Field/Water");
+            var gull = Game.Get<AudioSource>("MainGame/Field/Gull");
+            Driver.Call("MainGame", "Pause");
+            var v = body.velocity;
+            var x = body.transform.position.x;
+            var t = music.time;
+            Driver.Wait(0.5f);
+            Assert.True(body.isKinematic && !music.isPlaying && !water.enabled && !gull.isPlaying);
+            Assert.True(Game.Active("Gui/Game/Hud/Resume") && !Game.Active("Gui/Game/Hud/Pause"));
+            Assert.Equal(x, body.transform.position.x);
+            Driver.Call("MainGame", "Resume");
+            Assert.True(!body.isKinematic && music.isPlaying && water.enabled && gull.isPlaying);
+            Assert.True(music.time > t && music.time < t + 0.1f);
+            Driver.Call("MainGame", "Pause");
+            Assert.False(gull.isPlaying);
+            Driver.Call("MainGame", "Resume");
+            Assert.True(body.velocity.x > 0.9f * v.x);
+            Driver.Call("MainGame", "RestartLevel");
+            Assert.Equal(Vector3.zero, body.transform.position);
+            Assert.True(Game.Active(C) && !Game.Active("Gui/Game/Hud"));
+            Assert.Equal(0, Driver.Find("MainGame/Level").transform.childCount);
+            Driver.Call("MainGame", "Back");
+            Assert.True(Game.Active("Gui/Menu/LevelGrid") && !Game.Active("MainGame"));
+        }
+
+        [Fact]
+        public void EscapeInALevelGoesBackToTheLevelGrid()
+        {
+            Play(0, 0);
+            Driver.Key("Escape");
+            Assert.False(Game.Active("MainGame"));
+            Assert.True(Game.Active("Gui/Menu/LevelGrid"), "level select: " + Game.Active("Gui/Menu/LevelSelect"));
+        }
+
+        [Fact]
+        public void TrainingLeadsFromFittingThroughASwipeAndAnAntToTheEnd()
+        {
+            Game.ToBoat();
+            Assert.True(Game.Active(Hand));
+            Game.FitBoat();
+            Driver.Call(C, "Play");
+            Driver.Wait(1);
+            Assert.True(Game.Active("Gui/Game/Training/Arrow") && Body.isKinematic);
+            Driver.Wait(1.5f);
+            Driver.Swipe(300, 0);
+            Assert.True(Body.velocity.x > 0);
+            Driver.Wait(0.2f);
+            for (int i = 0; i < 600 && !Game.Active(Hand); i++)
+            {
+                Host.Step(Driver.Frame);
+            }
+            Assert.True(Game.Active(Hand), "no hand on the ant");
+            var ant = new[] { "0", "1" }.Select(s => "MainGame/Level/ant" + s + "(Clone)").First(Game.Active);
+            Driver.Tap(ant);
+            Assert.Equal(1, Driver.Find("MainGame/Field/Boat/Seats").transform.childCount);
+            Assert.True(Game.Logged("audio: play thanks"));
+            Sail("audio: play finish");
+            Driver.Wait(1.2f);
+            Assert.Equal("Обучение", Game.Get<TextMeshSet>("Gui/Menu/EndGame/Label").textmeshes[0].text);
+        }
+    }
+}
