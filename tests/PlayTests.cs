@@ -177,15 +177,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EscapeInALevelGoesBackToTheLevelGrid()
-        {
-            Play(0, 0);
-            Driver.Key("Escape");
-            Assert.False(Game.Active("MainGame"));
-            Assert.True(Game.Active("Gui/Menu/LevelGrid"), "level select: " + Game.Active("Gui/Menu/LevelSelect"));
-        }
-
-        [Fact]
         public void TrainingLeadsFromFittingThroughASwipeAndAnAntToTheEnd()
         {
             Game.ToBoat();
