@@ -164,42 +164,26 @@ namespace Example
         }
 
         /// <summary>
-        /// The symbols and caption parts of level files, read the way LevelLoader reads them.
+        /// The symbols and caption parts of the levels that a loader decodes.
         /// </summary>
-        static void Scan(IEnumerable<TextAsset> files, ISet<string> symbols, ISet<string> parts)
+        static void Scan(LevelLoader loader, ISet<string> symbols, ISet<string> parts)
         {
-            foreach (var file in files)
+            var levels = loader.levels.SelectMany(group => group).Concat(new[] { loader.trainingLevel });
+            foreach (var task in levels.SelectMany(level => level.tasks))
             {
-                foreach (var raw in file.text.Split('\n'))
+                foreach (var part in LevelUtils.SplitCaption(task.caption))
                 {
-                    var line = raw.Trim();
-                    var eq = line.IndexOf('=');
-                    if (line.StartsWith("#") || eq < 0)
+                    parts.Add(part);
+                    if (part.Length > 1 && part.StartsWith("f"))
                     {
-                        continue;
+                        symbols.Add(part);
                     }
-                    var key = line.Substring(0, eq).Trim();
-                    var value = line.Substring(eq + 1).Trim();
-                    if (key == "caption")
+                    else
                     {
-                        foreach (var part in LevelUtils.SplitCaption(value))
-                        {
-                            parts.Add(part);
-                            if (part.Length > 1 && part.StartsWith("f"))
-                            {
-                                symbols.Add(part);
-                            }
-                            else
-                            {
-                                symbols.UnionWith(LevelUtils.Split(part));
-                            }
-                        }
-                    }
-                    else if (key == "excess")
-                    {
-                        symbols.UnionWith(LevelUtils.Split(value));
+                        symbols.UnionWith(LevelUtils.Split(part));
                     }
                 }
+                symbols.UnionWith(LevelUtils.Split(task.excess));
             }
         }
 
@@ -258,13 +242,14 @@ namespace Example
 
             var letters = Levels(lang);
             var training = Asset(lang + "/training.txt");
+            // Shaped like the scene's loader; LocalizationLanguage takes group 0 and training from it.
             var loader = Go("LevelLoaderPrefab", root).AddComponent<LevelLoader>();
-            loader.levelGroups = new[] { new LevelGroupList { textAssets = letters } };
+            loader.levelGroups = new[] { new LevelGroupList { textAssets = letters }, new LevelGroupList { textAssets = digits } };
             loader.trainingTextAsset = training;
 
             var symbols = new SortedSet<string>(StringComparer.Ordinal);
             var parts = new SortedSet<string>(StringComparer.Ordinal);
-            Scan(letters.Concat(digits).Concat(new[] { training }), symbols, parts);
+            Scan(loader, symbols, parts);
 
             var sounds = Go("SoundLibraryPrefab", root).AddComponent<SoundLibrary>();
             foreach (var part in parts)

@@ -13,7 +13,7 @@ public class ScreenTests
     [Fact]
     public void WideHighDpiScreenFitsCamerasMenuAndMovesThePromoButtonBottomRight()
     {
-        Reenter.Menu(() => { Host.screenWidth = 2048; Host.screenHeight = 768; Host.dpi = 300; });
+        MenuTests.Boat(null, () => { Host.screenWidth = 2048; Host.screenHeight = 768; Host.dpi = 300; });
         var game = Game.Get<FlexibleCamera>("GameCamera");
         Assert.Equal((2048f, 768f, 384f), (game.width, game.height, Game.Get<Camera>("GameCamera").orthographicSize));
         var gui = Game.Get<FlexibleCamera>("GuiCamera");

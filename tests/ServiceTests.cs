@@ -62,7 +62,7 @@ public class ServiceTests
     [Fact]
     public void OnIPhoneInstallAsksFirstAndTheAlertAnswerOpensTheStoreOrTheCustomLink()
     {
-        Reenter.Menu(() => Host.platform = RuntimePlatform.IPhonePlayer);
+        MenuTests.Boat(null, () => Host.platform = RuntimePlatform.IPhonePlayer);
         Driver.Call(Planet, "TryShowInstall");
         Logged("Alert: Для родителей | Открыть страницу приложения в магазине? [Да] [Нет]");
         Assert.False(Game.Logged("OpenURL"));
