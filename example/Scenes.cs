@@ -341,6 +341,7 @@ namespace Example
             var cameraController = mainGameGo.AddComponent<CameraController>();
             mainGameGo.AddComponent<AudioSource>();
             mainGame.musicAudioSource = Go("Music", mainGameGo).AddComponent<AudioSource>();
+            mainGame.musicAudioSource.playOnAwake = false;
             mainGame.soundOnPlaySound = Clip("play");
             mainGame.soundOnFinish = Clip("finish");
             mainGame.musicConstructBackground = Clip("music_construct");
@@ -676,9 +677,14 @@ namespace Example
             Pic(gull, "gull", 80, 60);
             gull.AddComponent<SoundOnView>();
             gull.GetComponent<AudioSource>().clip = Clip("gull");
+            gull.GetComponent<AudioSource>().playOnAwake = true;
 
             Pic(Go("Bubble", field, 100, -250, 5), "bubble", 30, 30).gameObject.AddComponent<ResetPositionOnEnable>();
-            Pic(Go("Star", field, -200, 250, 5), "star", 40, 40).gameObject.AddComponent<FlyOutAnimation>();
+            var star = Pic(Go("Star", field, -200, 250, 5), "star", 40, 40).gameObject;
+            star.AddComponent<FlyOutAnimation>();
+            var flyOut = new AnimationClip("star_fly_out", 2);
+            flyOut.AddEvent(new AnimationEvent { functionName = "Finish", time = 2 });
+            star.AddComponent<Animation>().clip = flyOut;
             Go("Flag", field, 200, 200, 5).AddComponent<Animation>();
         }
     }

@@ -131,6 +131,7 @@ namespace Tests
             Game.Start("scene_boat", () => { IKPHandler.Instance = new IKPHandler(); IKP.Instance.SignIn("anna", "1"); });
             Finish(0, 0);
             Driver.Call("Main", "Exit");
+            Assert.True(Game.Logged("Flurry: LogEvent session completed:1"));
             IKP.Instance.SignIn("anna", "2");
             Assets.CommonB.SceneLoader.LoadScene("scene_start", true);
             Driver.Wait(0.2f);

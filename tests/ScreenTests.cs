@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Boat.Scripts;
 using Assets.CommonB.UI;
 using Example;
@@ -30,12 +31,14 @@ public class ScreenTests
     [Fact]
     public void DecorationsAnimateFollowTheBoatPlayWhenSeenAndFinish()
     {
+        const string F = "MainGame/Field/";
         Game.ToBoat();
+        var star = Driver.Find(F + "Star");
+        Assert.True(star);
         Game.FitBoat();
         Driver.Call("Gui/Game/Constructor", "Play");
         Driver.Wait(2.5f);
         Driver.Swipe(300, 0);
-        const string F = "MainGame/Field/";
         var water = Game.Get<Renderer>(F + "Water").material;
         var waves = Game.Get<Renderer>(F + "Waves").sharedMaterial;
         var bird = Game.Get<Renderer>(F + "Bird").material;
@@ -60,9 +63,11 @@ public class ScreenTests
         var cam = Driver.Find("GameCamera").transform.position + new Vector3(0, 0, 15);
         foreach (var dx in new[] { 5000, 0, 5000 })
         {
+            var heard = Host.Log.Count;
             gull.transform.position = cam + new Vector3(dx, 0, 0);
             Host.Step(Driver.Frame);
             Assert.Equal(dx == 0, gull.GetComponent<AudioSource>().enabled);
+            Assert.Equal(dx == 0, Host.Log.Skip(heard).Contains("audio: play gull on Gull"));
         }
 
         var bubble = Driver.Find(F + "Bubble");
@@ -71,10 +76,7 @@ public class ScreenTests
         bubble.SetActive(true);
         Assert.Equal(Vector3.zero, bubble.transform.localPosition);
 
-        var star = Driver.Find(F + "Star");
-        star.SendMessage("Finish");
-        Host.Step(Driver.Frame);
-        Assert.False(star);
+        Assert.False(star, "the star's clip ends with Finish");
 
         Sound.PlayVoice(new AudioClip("hello"));
         Assert.True(Game.Logged("audio: play hello on Sound"));

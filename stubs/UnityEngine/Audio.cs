@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute;
+        public bool loop, mute, playOnAwake = true;
         [NonSerialized] bool playing, paused;
         [NonSerialized] float _time;
 
@@ -36,6 +36,8 @@ namespace UnityEngine
             playing = true; paused = false;
             Debug.Log($"audio: play {clip.name} on {name}");
         }
+        // Unity's play on awake: the clip starts whenever the source is turned on.
+        internal override void TurnedOn() { if (playOnAwake) Play(); }
         public void Pause() { if (playing) { playing = false; paused = true; } }
         public void Stop() { playing = paused = false; _time = 0; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);

@@ -139,6 +139,8 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool _enabled = true;
+        internal bool on;   // a built-in behaviour's last state: enabled on an active object
+        internal virtual void TurnedOn() { }
         public bool enabled
         {
             get => _enabled;

@@ -59,16 +59,17 @@ namespace UnityEngine
         public static void MouseButton(bool pressed) => buttons.Enqueue(pressed);
         public static void PressKey(KeyCode key) => keys.Add(key);
 
-        // Destroys the scene's objects, builds the named scene with messages held back, then wakes it.
+        // Destroys the scene's objects newest first, builds the named scene with messages held back, then wakes it:
+        // the scripts first, so that an Awake which turns a source off keeps it from playing on awake.
         public static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException($"Scene '{name}' is not registered.");
-            foreach (var g in Roots()) DestroyNow(g);
+            foreach (var g in Roots().Reverse()) DestroyNow(g);
             Application.loadedLevelName = name;
             hold++;
             try { build(); }
             finally { hold--; }
-            foreach (var c in components.ToList()) Refresh(c);
+            foreach (var c in components.OrderBy(c => c is MonoBehaviour ? 0 : 1).ToList()) Refresh(c);
         }
 
         public static void Step(float dt)
@@ -97,6 +98,7 @@ namespace UnityEngine
             Coroutine.Pass(Coroutine.NextFrame);
             CallAll("LateUpdate");
             foreach (var a in Live<AudioSource>()) a.Advance(sdt);
+            foreach (var a in Live<Animation>()) a.Advance(sdt);
             Visibility();
             Coroutine.Pass(Coroutine.EndOfFrame);
 
@@ -199,9 +201,20 @@ namespace UnityEngine
         }
 
         // Brings a script's messages up to date with its state: Awake once active, OnEnable/OnDisable as it turns on or off.
+        // A built-in behaviour does its own part when it is turned on (play on awake, play automatically).
         internal static void Refresh(Component c)
         {
-            if (hold > 0 || c.destroyed || !(c is MonoBehaviour m) || !c.gameObject.inScene) return;
+            if (hold > 0 || c.destroyed || !c.gameObject.inScene) return;
+            if (!(c is MonoBehaviour m))
+            {
+                if (c is Behaviour b)
+                {
+                    bool was = b.on;
+                    b.on = b.enabled && c.gameObject.activeInHierarchy;
+                    if (b.on && !was) b.TurnedOn();
+                }
+                return;
+            }
             bool active = c.gameObject.activeInHierarchy;
             if (active && !m.awoken)
             {

@@ -126,17 +126,57 @@ namespace UnityEngine
     public class AnimationState
     {
         public string name = "";
-        public float speed = 1;
+        public float speed = 1, time;
+        public AnimationClip clip;
+        public float length => clip ? clip.length : 0;
     }
 
+    // A clip here is its length and its events only; nothing is animated.
+    public sealed class AnimationClip : Object
+    {
+        public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+        public float length { get; private set; }
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) => events.Add(evt);
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string functionName = "";
+        public float time;
+    }
+
+    // Plays its clip once: time runs at the state's speed, and each event passed is sent by name to the object's scripts.
     public class Animation : Behaviour, IEnumerable
     {
+        public AnimationClip clip;
+        public bool playAutomatically = true;
         internal List<AnimationState> states = new List<AnimationState>();
-        bool playing;
-        public bool isPlaying => playing;
-        public bool Play() { playing = true; return true; }
-        public void Stop() { playing = false; }
+        [NonSerialized] AnimationState playing;
+        public bool isPlaying => playing != null;
+        public bool Play()
+        {
+            if (!clip) return false;
+            playing = states.FirstOrDefault(s => s.clip == clip);
+            if (playing == null) states.Add(playing = new AnimationState { name = clip.name, clip = clip });
+            playing.time = 0;
+            return true;
+        }
+        public void Stop() { playing = null; }
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
+
+        internal override void TurnedOn() { if (playAutomatically) Play(); }
+
+        internal void Advance(float dt)
+        {
+            var s = playing;
+            if (s == null || !enabled) return;
+            var from = s.time;
+            s.time += dt * s.speed;
+            foreach (var e in s.clip.events.Where(e => e.time > from && e.time <= s.time).ToList())
+                Host.Send(gameObject, e.functionName, null);
+            if (s.time >= s.length) playing = null;
+        }
     }
 
     public class Texture : Object
