@@ -358,6 +358,9 @@ namespace Example
 
             var boatGo = Go("Boat", field);
             boatGo.tag = "Player";
+            // Boat slides its point of view (gameCamera.width - 300) ahead in its own space; at half
+            // size the boat stays in the left part of the view, and what passes it leaves the view behind it.
+            boatGo.transform.localScale = new Vector3(0.5f, 0.5f, 1);
             var body = boatGo.AddComponent<Rigidbody>();
             body.drag = 0.5f;
             Box(boatGo, 200, 120);

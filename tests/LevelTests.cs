@@ -57,17 +57,13 @@ namespace Tests
         {
             PlayTests.Play(0, 0);
             Driver.Swipe(300, 0);
-            GameObject u = null;
-            for (int i = 0; i < 300 && !u; i++)
-            {
-                Host.Step(Driver.Frame);
-                u = Driver.Find("MainGame/Level/game_У(Clone)");
-            }
-            u.transform.position = new Vector3(u.transform.position.x, 0, 0);
-            PlayTests.Sail("voice_А");
+            Driver.Wait(0.5f);
+            Driver.Tap("MainGame/Field/Boat/Body");
+            PlayTests.Sail("voice_А", "game_А(Clone)");
             Assert.True(Game.Active("Gui/Game/Hud/Symbols/gui_А(Clone)/view"));
             Assert.False(Game.Active("Gui/Game/Hud/Symbols/gui_О(Clone)/view"));
-            PlayTests.Sail("audio: play finish");
+            PlayTests.Sail("audio: play wrong", "game_У(Clone)");
+            PlayTests.Sail("audio: play finish", "game_О(Clone)");
             var heard = new[] { "voice_А", "wrong", "voice_О", "finish" }.Select(s => Host.Log.FindIndex(l => l.Contains(s))).ToList();
             Assert.Equal(heard.OrderBy(i => i), heard.Where(i => i >= 0));
             Driver.Wait(1.2f);

@@ -117,6 +117,8 @@ namespace Tests
             var main = Boat("3,3");
             main.SetPayLock(true);
             Host.Step(Driver.Frame);
+            Driver.Tap("Gui/Menu/LevelSelect/LangSwitcher");
+            Driver.Tap("Gui/Menu/LevelSelect/LangSwitcher");
             Driver.Call("Main", "ShowLevelGrid");
             Driver.Tap("Gui/Menu/LevelGrid/Pages/page0/level3");
             Assert.True(Game.Active("Gui/Game"), "level 3 is free");

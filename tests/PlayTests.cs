@@ -22,13 +22,28 @@ namespace Tests
             Driver.Call(C, "Play");
         }
 
-        internal static void Sail(string until)
+        /// <summary>
+        /// Sails as a player would until the log shows `until`: a push whenever the boat stops, and
+        /// a sideways swipe whenever it drifts off the line of the nearest `into` ahead of it.
+        /// </summary>
+        internal static void Sail(string until, string into = null)
         {
+            var boat = Game.Get<Boat>("MainGame/Field/Boat");
             for (int i = 0; i < 900 && !Game.Logged(until); i++)
             {
-                if (Body.velocity.x == 0)
+                var body = Body;
+                var at = body.transform.position;
+                var target = Driver.Find("MainGame/Level").transform.Cast<Transform>()
+                    .Where(t => t.name == into && t.position.x > at.x).OrderBy(t => t.position.x).FirstOrDefault();
+                // Asks for a sideways speed that closes the gap in about half a second.
+                var steer = target ? ((target.position.y - at.y) * 2 - body.velocity.y) / boat.mobility : 0;
+                if (body.velocity.x == 0)
                 {
                     Driver.Swipe(300, 0);
+                }
+                else if (System.Math.Abs(steer) > 15)
+                {
+                    Driver.Swipe(0, steer);
                 }
                 Host.Step(Driver.Frame);
             }
@@ -148,7 +163,7 @@ namespace Tests
         {
             Play(0, 0);
             Driver.Swipe(300, 0);
-            Driver.Wait(0.5f);
+            Driver.Wait(1);
             var body = Body;
             var music = Game.Get<AudioSource>("MainGame/Music");
             var water = Game.Get<Float>("MainGame/Field/Water");
@@ -188,7 +203,7 @@ namespace Tests
             Driver.Wait(1.5f);
             Driver.Swipe(300, 0);
             Assert.True(Body.velocity.x > 0);
-            Driver.Wait(0.2f);
+            Sail("voice_f0", "game_f0(Clone)");
             for (int i = 0; i < 600 && !Game.Active(Hand); i++)
             {
                 Host.Step(Driver.Frame);
@@ -198,9 +213,11 @@ namespace Tests
             Driver.Tap(ant);
             Assert.Equal(1, Driver.Find("MainGame/Field/Boat/Seats").transform.childCount);
             Assert.True(Game.Logged("audio: play thanks"));
-            Sail("audio: play finish");
+            Sail("audio: play finish", "game_f1(Clone)");
             Driver.Wait(1.2f);
             Assert.Equal("Обучение", Game.Get<TextMeshSet>("Gui/Menu/EndGame/Label").textmeshes[0].text);
+            Assert.False(Game.Active(Hand) || Game.Active("Gui/Game/Training/Swipe"), "the hand and its helpers are off");
+            Assert.Equal(0, Driver.Find("MainGame/Level").transform.childCount);
         }
     }
 }

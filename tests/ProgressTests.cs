@@ -39,6 +39,7 @@ namespace Tests
             Assert.True(Game.Logged("Flurry: LogEvent Level 0  level:finished"));
             Assert.True(Game.Logged("Flurry: LogEvent Level completed"));
             Driver.Call("Main", "NextLevel");
+            Assert.False(Game.Active("Gui/Menu/EndGame"));
             Assert.Equal(1, Game.Field<int>(Main, "currentLevel"));
             Assert.True(Game.Logged("Flurry: LogEvent alfalevel_1"));
 
@@ -49,6 +50,12 @@ namespace Tests
             Assert.Equal(0, Game.Field<int>(Main, "currentLevel"));
             Finish(1, 3);
             Assert.False(Game.Active("Gui/Menu/EndGame/Next"), "the last level has no next");
+            foreach (var leave in new[] { "RestartLevel", "FinishGame" })
+            {
+                Driver.Call("MainGame", "Win");
+                Driver.Call("Main", leave);
+                Assert.False(Game.Active("Gui/Menu/EndGame"), leave + " leaves the end menu");
+            }
 
             Game.Start("scene_boat", () => Host.prefsFile = file);
             Assert.False(Locked(0, 2));

@@ -114,14 +114,7 @@ namespace Assets.Boat.Scripts
         /// </summary>
         public void ResetLevel()
         {
-            foreach (var obj in spawned)
-            {
-                if (obj)
-                {
-                    Destroy(obj);
-                }
-            }
-            spawned.Clear();
+            RemoveSpawned();
             ClearHud();
             items.Clear();
             order.Clear();
@@ -130,6 +123,18 @@ namespace Assets.Boat.Scripts
             finished = false;
             lastTakenMnemonic = null;
             lastTappedMnemonic = null;
+        }
+
+        private void RemoveSpawned()
+        {
+            foreach (var obj in spawned)
+            {
+                if (obj)
+                {
+                    Destroy(obj);
+                }
+            }
+            spawned.Clear();
         }
 
         public void Pause()
@@ -348,7 +353,9 @@ namespace Assets.Boat.Scripts
 
             if (taskIndex >= level.tasks.Length)
             {
+                // What is still on the field goes with the level, so nothing waits for it to pass.
                 finished = true;
+                RemoveSpawned();
                 return;
             }
 

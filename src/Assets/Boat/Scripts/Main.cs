@@ -150,6 +150,7 @@ namespace Assets.Boat.Scripts
                 }
             }
             levelGrid.ShowPage(0);
+            UpdatePayLock();
         }
 
         public void ApplyLocalization()
@@ -371,6 +372,7 @@ namespace Assets.Boat.Scripts
 
         public void StartLevel(int groupIndex, int levelIndex)
         {
+            endGameMenu.Hide();
             levelGrid.Hide();
             levelSelect.Hide();
             mainGame.Show();
@@ -460,6 +462,7 @@ namespace Assets.Boat.Scripts
 
         public void ShowLevelSelect()
         {
+            endGameMenu.Hide();
             mainGame.Hide();
             levelGrid.Hide();
             levelSelect.Show();
@@ -467,6 +470,7 @@ namespace Assets.Boat.Scripts
 
         public void ShowLevelGrid()
         {
+            endGameMenu.Hide();
             mainGame.Hide();
             levelSelect.Hide();
             levelGrid.Show();
@@ -564,6 +568,7 @@ namespace Assets.Boat.Scripts
 
         public void RestartLevel()
         {
+            endGameMenu.Hide();
             mainGame.RestartLevel();
         }
 
