@@ -7,7 +7,8 @@ namespace Example
     /// <summary>
     /// The start: does Unity's part. Registers and builds the scenes, loads scene_start, then reads
     /// one command a line from standard input (see README).
-    /// Options: --platform NAME, --editor, --login NAME --kid ID, --prefs FILE.
+    /// Options: --platform NAME, --editor, --login NAME --kid ID, --prefs FILE, --screen WxH, --dpi N,
+    /// --set TYPE.FIELD=VALUE, --demo.
     /// </summary>
     public static class Program
     {
@@ -24,6 +25,14 @@ namespace Example
                     case "--login": login = args[++i]; break;
                     case "--kid": kid = args[++i]; break;
                     case "--prefs": Host.prefsFile = args[++i]; break;
+                    case "--screen":
+                        var size = args[++i].Split('x');
+                        Host.screenWidth = int.Parse(size[0]);
+                        Host.screenHeight = int.Parse(size[1]);
+                        break;
+                    case "--dpi": Host.dpi = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "--set": Scenes.Settings.Add(args[++i]); break;
+                    case "--demo": Scenes.Demo = true; break;
                     default:
                         Console.Error.WriteLine("unknown option " + args[i]);
                         return 2;
@@ -34,7 +43,9 @@ namespace Example
                 IKP.Instance.SignIn(login, kid ?? "0");
             }
             Scenes.Register();
-            Host.LoadScene("scene_start");
+            // Entered the way the catalog app enters the game, so Back from the logo returns to it.
+            Host.LoadScene("catalog");
+            Assets.CommonB.SceneLoader.LoadScene("scene_start", true);
             Driver.Wait(0.1f);
             string line;
             while ((line = Console.ReadLine()) != null)

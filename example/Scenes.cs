@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Assets.AlertView;
@@ -30,12 +31,75 @@ namespace Example
         /// </summary>
         public const float GuiY = 10000;
 
+        /// <summary>
+        /// Inspector values given with --set TYPE.FIELD=VALUE.
+        /// </summary>
+        public static readonly List<string> Settings = new List<string>();
+
+        /// <summary>
+        /// With --demo, scene_boat is the demo build (see MakeDemo).
+        /// </summary>
+        public static bool Demo;
+
         public static void Register()
         {
-            Host.RegisterScene("scene_start", BuildStart);
-            Host.RegisterScene("scene_logo", BuildLogo);
-            Host.RegisterScene("scene_boat", BuildBoat);
+            Host.RegisterScene("scene_start", Saved(BuildStart));
+            // SceneSelector asks for the _2x variant on screens at most 768 high; it is built as the plain scene.
+            foreach (var variant in new[] { "", "_2x" })
+            {
+                Host.RegisterScene("scene_logo" + variant, Saved(BuildLogo));
+                Host.RegisterScene("scene_boat" + variant, () => { Saved(BuildBoat)(); if (Demo) MakeDemo(); });
+            }
             Host.RegisterScene("catalog", () => { });
+        }
+
+        /// <summary>
+        /// The scene as it was saved: built, then the Settings set on every TYPE component in it, before it wakes.
+        /// </summary>
+        static Action Saved(Action build)
+        {
+            return () =>
+            {
+                build();
+                foreach (var setting in Settings)
+                {
+                    var eq = setting.IndexOf('=');
+                    var dot = setting.LastIndexOf('.', eq);
+                    var type = setting.Substring(0, dot);
+                    var name = setting.Substring(dot + 1, eq - dot - 1);
+                    var components = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => c.GetType().Name == type);
+                    foreach (var component in components)
+                    {
+                        var field = component.GetType().GetField(name) ?? throw new ArgumentException("no public field " + setting.Substring(0, eq));
+                        field.SetValue(component, Convert.ChangeType(setting.Substring(eq + 1), field.FieldType, CultureInfo.InvariantCulture));
+                    }
+                }
+            };
+        }
+
+        /// <summary>
+        /// The demo build as the editor makes it: only the [ExecuteInEditMode] scripts have woken when
+        /// DemoSettings.Execute trims the scene. Each language's unit, which LocalizationLanguage swaps in
+        /// when the game starts, is the demo's too: trimmed by the same tool.
+        /// </summary>
+        static void MakeDemo()
+        {
+            Host.EditMode(() =>
+            {
+                var demo = Driver.Find("DemoSettings").GetComponent<DemoSettings>();
+                foreach (var unit in Driver.Find("Gui/Localization/Language").GetComponent<Assets.Boat.Scripts.LocalizationLanguage>().units)
+                {
+                    var t = ((Component)unit).transform;
+                    var copy = (DemoSettings)UnityEngine.Object.Instantiate(demo);
+                    copy.levelLoader = t.FindChild("LevelLoaderPrefab").GetComponent<LevelLoader>();
+                    copy.mnemonics = t.FindChild("MnemonicsPrefab").GetComponent<Mnemonics>();
+                    copy.soundLibrary = t.FindChild("SoundLibraryPrefab").GetComponent<SoundLibrary>();
+                    copy.voicePhrases = t.FindChild("PhrasesPrefab").GetComponent<VoicePhrases>();
+                    copy.Execute();
+                    UnityEngine.Object.DestroyImmediate(copy.gameObject);
+                }
+                demo.Execute();
+            });
         }
 
         static string dataDir;
@@ -171,7 +235,7 @@ namespace Example
             var levels = loader.levels.SelectMany(group => group).Concat(new[] { loader.trainingLevel });
             foreach (var task in levels.SelectMany(level => level.tasks))
             {
-                foreach (var part in LevelUtils.SplitCaption(task.caption))
+                foreach (var part in LevelUtils.SplitCaption(task.caption ?? ""))
                 {
                     parts.Add(part);
                     if (part.Length > 1 && part.StartsWith("f"))
@@ -446,7 +510,8 @@ namespace Example
             Button("Close", payGo, 250, 150, 60, 60);
             payGo.SetActive(false);
 
-            var planet = BuildPlanet(levelSelectGo);
+            var ourApps = BuildPlanet(levelSelectGo);
+            var planet = ourApps.ourAppPlanet.gameObject;
             guiCamera.gameObject.AddComponent<RatioFlexibleCameraScaler>().flexibleCamera = guiFlexible;
             var scaler = guiCamera.GetComponent<RatioFlexibleCameraScaler>();
             scaler.customAnchorOnIPhone = true;
@@ -487,7 +552,7 @@ namespace Example
             language.c1 = c1;
             language.labelRoot = menu;
             language.units = units;
-            var ourApps = Go("OurApps", proxyGo).AddComponent<OurAppsLocalization>();
+            ourApps.transform.parent = proxyGo.transform;
             ourApps.units = Languages.Select(l => (UnityEngine.Object)OurAppsUnit(l)).ToArray();
             var demoLoc = Go("Demo", proxyGo).AddComponent<LocalizationDemo>();
             demoLoc.toCatalog = catalogLabel;
@@ -505,7 +570,7 @@ namespace Example
 
             var demo = Go("DemoSettings").AddComponent<DemoSettings>();
             demo.bgPrefabs = new[] { Background("bg_demo") };
-            demo.includeMnemonics = new[] { "ant0" };
+            demo.includeMnemonics = new[] { "ant0", "f0", "f1" };
             demo.includeSounds = new string[0];
             demo.showPayPanelAfterLevels = new[] { 1 };
             demo.voicePhrases = phrasesGo.GetComponent<VoicePhrases>();
@@ -551,9 +616,10 @@ namespace Example
         }
 
         /// <summary>
-        /// The promo panel "for parents" with the child paths that OurAppsLocalization looks up.
+        /// The promo panel "for parents", and its localization wired to it as in the inspector: the panel
+        /// turns itself off where the platform has no store link, and then nothing finds it.
         /// </summary>
-        static GameObject BuildPlanet(GameObject levelSelect)
+        static OurAppsLocalization BuildPlanet(GameObject levelSelect)
         {
             var go = Go("OurAppPlanet", levelSelect);
             Pic(go, "to_parents", 160, 80);
@@ -569,19 +635,21 @@ namespace Example
             var content = Go("Content", go, 0, 0, -4);
             planet.content = content;
             var panel = Go("Content", Go("Panel", content));
-            Pic(Go("text", panel), "ourapps_text", 500, 300);
-            Pic(Go("btn_free", Go("Label Free", panel, 200, 150)), "ourapps_free", 100, 50);
+            var ourApps = Go("OurApps").AddComponent<OurAppsLocalization>();
+            ourApps.ourAppPlanet = planet;
+            ourApps.mainText = Pic(Go("text", panel), "ourapps_text", 500, 300);
+            ourApps.labelFree = Pic(Go("btn_free", Go("Label Free", panel, 200, 150)), "ourapps_free", 100, 50);
             var install = Go("Button Install", panel, 0, -200);
             Box(install, 200, 80);
-            Pic(Go("btn_install_pressed", install), "ourapps_install_pressed", 200, 80);
-            Pic(Go("btn_install", install), "ourapps_install", 200, 80);
+            ourApps.btnInstallPress = Pic(Go("btn_install_pressed", install), "ourapps_install_pressed", 200, 80);
+            ourApps.btnInstallUnpress = Pic(Go("btn_install", install), "ourapps_install", 200, 80);
             Button("Close", content, 300, 200, 60, 60);
             go.AddComponent<OurAppListener>().ourAppPlanet = planet;
             var alert = Go("AlertListener").AddComponent<ListenerBehaviour>();
             alert.target = go;
             alert.ok = "Install";
             alert.cancel = "Hide";
-            return go;
+            return ourApps;
         }
 
         static ConstructorMenu BuildConstructor(GameObject game, Camera guiCamera, FlexibleCamera guiFlexible)

@@ -29,6 +29,7 @@ namespace Tests
             Prefs.Current = null;
             Analytics.analytics = null;
             IKP.Instance.SignOut();
+            Scenes.Demo = false;
             if (setup != null)
             {
                 setup();
@@ -47,7 +48,7 @@ namespace Tests
             Driver.Wait(0.1f);
             Driver.Call("Logo", "Play");
             Driver.Wait(0.5f);
-            Assert.Equal("scene_boat", Application.loadedLevelName);
+            Assert.Equal("scene_boat_2x", Application.loadedLevelName);
         }
 
         public static void FitBoat(int index = 0)

@@ -27,16 +27,16 @@ namespace Tests
         public void StartPicksThe2xLogoOnlyOnSmallScreensAndTheLogoFollowsTheSavedLanguage()
         {
             Game.Start(setup: () => PlayerPrefs.SetString("lang", "en"));
-            Assert.Equal("scene_logo", Application.loadedLevelName);
+            Assert.Equal("scene_logo_2x", Application.loadedLevelName);
             Assert.Equal("caption_en", Sprite("Logo/Caption"));
             Assert.Equal("loading_en", Sprite("SceneLoader/Loading"));
             Assert.Equal("cancel_en", Sprite("SceneLoader/Cancel"));
             Assert.Equal("lang_en", Game.Get<SceneLoader>("SceneLoader").lang.textAsset.name);
 
-            Game.Start(setup: () => Host.RegisterScene("scene_logo_2x", () => { }));
-            Assert.Equal("scene_logo_2x", Application.loadedLevelName);
-            Game.Start(setup: () => { Host.RegisterScene("scene_logo_2x", () => { }); Host.screenHeight = 769; });
+            Game.Start(setup: () => Host.screenHeight = 769);
             Assert.Equal("scene_logo", Application.loadedLevelName);
+            Host.screenHeight = 600;
+            Assert.Equal("catalog", Assets.Main.Scripts.SceneSelector.GetSceneName("catalog"));
         }
 
         [Fact]
@@ -45,7 +45,7 @@ namespace Tests
             Game.Start("catalog");
             SceneLoader.LoadScene("scene_start", true);
             Driver.Wait(0.2f);
-            Assert.Equal("scene_logo", Application.loadedLevelName);
+            Assert.Equal("scene_logo_2x", Application.loadedLevelName);
             Driver.Key("Escape");
             Driver.Wait(0.1f);
             Assert.Equal("catalog", Application.loadedLevelName);
@@ -58,7 +58,7 @@ namespace Tests
             Assert.True(Game.Logged("Flurry: LogEvent tomenu"));
             Driver.Key("Escape");
             Driver.Wait(0.5f);
-            Assert.Equal("scene_boat", Application.loadedLevelName);
+            Assert.Equal("scene_boat_2x", Application.loadedLevelName);
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace Tests
             Driver.Key("Escape");
             Driver.Wait(0.1f);
             Assert.True(Game.Logged("Flurry: LogEvent backmenu"));
-            Assert.Equal("scene_logo", Application.loadedLevelName);
+            Assert.Equal("scene_logo_2x", Application.loadedLevelName);
             File.Delete(file);
         }
 

@@ -144,7 +144,7 @@ namespace Tests
             Driver.Wait(0.2f);
             Driver.Call("Logo", "Play");
             Driver.Wait(0.5f);
-            Assert.Equal("scene_boat", Application.loadedLevelName);
+            Assert.Equal("scene_boat_2x", Application.loadedLevelName);
             Finish(0, 0);
             Assert.Equal(2, Posts(1));
             Assert.Equal("1", PlayerPrefs.GetString("anna_2_ikp.boat.level_complete"));

@@ -56,7 +56,7 @@ public class ServiceTests
         Assert.True(Game.Active("Gui/Menu/LevelSelect"));
         Driver.Key("Escape");
         Driver.Wait(0.5f);
-        Assert.Equal("scene_logo", Application.loadedLevelName);
+        Assert.Equal("scene_logo_2x", Application.loadedLevelName);
     }
 
     [Fact]
@@ -92,20 +92,18 @@ public class ServiceTests
     }
 
     [Fact]
-    public void DemoTrimsLevelsMnemonicsSoundsAndSwitchesTheGameToDemo()
+    public void DemoBuildTrimsLevelsMnemonicsSoundsAndSwitchesTheGameToDemo()
     {
-        Game.ToBoat();
-        var bg = Game.Get<CameraController>("MainGame").bgRoot;
-        Assert.True(bg.childCount > 0);
-        Game.Get<DemoSettings>("DemoSettings").Execute();
+        Game.ToBoat(() => Scenes.Demo = true);
         var main = Game.Get<Main>("Main");
         Assert.Equal(new[] { "1 3", "1 3" }, main.levelLoader.levelGroups.Select(g => string.Join(" ", g.textAssets.Select(t => t.name))));
+        Assert.Equal(2, main.levelGrid.pagesRoot.GetChild(0).childCount);
         Assert.True(main.playLastOpenedLevel && main.endGameMenu.isDemo);
         Assert.Equal(new[] { 1 }, main.showPayPanelAfterLevels);
         Assert.Equal(1, Game.Get<LevelController>("MainGame").antSpecies);
-        Assert.Equal(0, bg.childCount);
+        Assert.All(Game.Get<CameraController>("MainGame").bgRoot.Cast<Transform>(), t => Assert.Equal("bg_demo(Clone)", t.name));
         Func<string[], string> sorted = k => string.Join(" ", k.OrderBy(x => x, StringComparer.Ordinal));
-        Assert.Equal("0 1 2 3 5 6 7 8 9 ant0 А Е Л М О С У", sorted(Game.Get<Mnemonics>("Mnemonics").Keys));
+        Assert.Equal("0 1 2 3 5 6 7 8 9 ant0 f0 f1 А Е Л М О С У", sorted(Game.Get<Mnemonics>("Mnemonics").Keys));
         Assert.Equal("1 10 2 3 7 8 9 А ЛЕС О", sorted(Game.Get<SoundLibrary>("SoundLibrary").Keys));
     }
 

@@ -66,10 +66,24 @@ namespace UnityEngine
             if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException($"Scene '{name}' is not registered.");
             foreach (var g in Roots().Reverse()) DestroyNow(g);
             Application.loadedLevelName = name;
+            Debug.Log("scene: " + name);
             hold++;
             try { build(); }
             finally { hold--; }
             foreach (var c in components.OrderBy(c => c is MonoBehaviour ? 0 : 1).ToList()) Refresh(c);
+        }
+
+        // The editor's part, for a tool that runs on a scene being built: only the [ExecuteInEditMode] scripts wake first.
+        public static void EditMode(Action tool)
+        {
+            int held = hold;
+            hold = 0;
+            try
+            {
+                foreach (var c in components.Where(c => c.GetType().IsDefined(typeof(ExecuteInEditMode), false)).ToList()) Refresh(c);
+                tool();
+            }
+            finally { hold = held; }
         }
 
         public static void Step(float dt)
