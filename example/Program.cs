@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The start: does Unity's part. Registers and builds the scenes, loads scene_start, then reads
+    /// The start: does Unity's part. Registers and builds the scenes, enters scene_start from the catalog, then reads
     /// one command a line from standard input (see README).
     /// Options: --platform NAME, --editor, --login NAME --kid ID, --prefs FILE, --screen WxH, --dpi N,
     /// --set TYPE.FIELD=VALUE, --demo.

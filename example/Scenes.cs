@@ -571,7 +571,7 @@ namespace Example
             var demo = Go("DemoSettings").AddComponent<DemoSettings>();
             demo.bgPrefabs = new[] { Background("bg_demo") };
             demo.includeMnemonics = new[] { "ant0", "f0", "f1" };
-            demo.includeSounds = new string[0];
+            demo.includeSounds = new[] { "f0", "f1" };
             demo.showPayPanelAfterLevels = new[] { 1 };
             demo.voicePhrases = phrasesGo.GetComponent<VoicePhrases>();
         }

@@ -104,7 +104,7 @@ public class ServiceTests
         Assert.All(Game.Get<CameraController>("MainGame").bgRoot.Cast<Transform>(), t => Assert.Equal("bg_demo(Clone)", t.name));
         Func<string[], string> sorted = k => string.Join(" ", k.OrderBy(x => x, StringComparer.Ordinal));
         Assert.Equal("0 1 2 3 5 6 7 8 9 ant0 f0 f1 А Е Л М О С У", sorted(Game.Get<Mnemonics>("Mnemonics").Keys));
-        Assert.Equal("1 10 2 3 7 8 9 А ЛЕС О", sorted(Game.Get<SoundLibrary>("SoundLibrary").Keys));
+        Assert.Equal("1 10 2 3 7 8 9 f0 f1 А ЛЕС О", sorted(Game.Get<SoundLibrary>("SoundLibrary").Keys));
     }
 
     class Owner : MonoBehaviour { }
