@@ -187,6 +187,13 @@ namespace Tests
             Assert.Equal(Vector3.zero, body.transform.position);
             Assert.True(Game.Active(C) && !Game.Active("Gui/Game/Hud"));
             Assert.Equal(0, Driver.Find("MainGame/Level").transform.childCount);
+            Game.FitBoat(1);
+            Driver.Call(C, "Play");
+            Sail("voice_А", "game_А(Clone)");
+            Sail("audio: play finish", "game_О(Clone)");
+            Driver.Wait(1.2f);
+            Assert.Equal(1, Host.Log.Count(l => l.Contains("audio: play finish")));
+            Assert.Equal(1, Host.Log.Count(l => l.Contains("level:finished")));
             Driver.Call("MainGame", "Back");
             Assert.True(Game.Active("Gui/Menu/LevelGrid") && !Game.Active("MainGame"));
         }

@@ -141,10 +141,7 @@ namespace Assets.Boat.Scripts {
 
             isPlay = true;
             gameHud.SetActive(true);
-            // The Play path starts CheckState through an IEnumerator. The
-            // StopCoroutine("CheckState") call in Construct stops only coroutines started by name,
-            // so it does not reach this instance.
-            StartCoroutine(CheckState());
+            StartCoroutine("CheckState");
 
             boat.Play();
             constructorMenu.Hide();
@@ -172,7 +169,6 @@ namespace Assets.Boat.Scripts {
             boat.Stop();
             shipController.Pause();
 
-            // Only a coroutine started with the string overload would be stopped here.
             StopCoroutine("CheckState");
 
             PlayMusic(musicConstructBackground);
