@@ -43,6 +43,8 @@ namespace Example
         {
             var box = go.AddComponent<BoxCollider>();
             box.size = new Vector3(w, h, 1);
+            // What the game meets, it meets by trigger; only the boat and the water's edges are solid.
+            box.isTrigger = true;
             return box;
         }
 

@@ -64,6 +64,8 @@ namespace Example
                     Console.WriteLine("error: " + e.Message);
                 }
             }
+            // As the player does when the app quits.
+            PlayerPrefs.Save();
             return 0;
         }
     }

@@ -71,7 +71,10 @@ namespace Example
                     foreach (var component in components)
                     {
                         var field = component.GetType().GetField(name) ?? throw new ArgumentException("no public field " + setting.Substring(0, eq));
-                        field.SetValue(component, Convert.ChangeType(setting.Substring(eq + 1), field.FieldType, CultureInfo.InvariantCulture));
+                        var value = setting.Substring(eq + 1);
+                        field.SetValue(component, field.FieldType.IsEnum
+                            ? Enum.Parse(field.FieldType, value)
+                            : Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
                     }
                 }
             };
@@ -422,12 +425,9 @@ namespace Example
 
             var boatGo = Go("Boat", field);
             boatGo.tag = "Player";
-            // Boat slides its point of view (gameCamera.width - 300) ahead in its own space; at half
-            // size the boat stays in the left part of the view, and what passes it leaves the view behind it.
-            boatGo.transform.localScale = new Vector3(0.5f, 0.5f, 1);
             var body = boatGo.AddComponent<Rigidbody>();
             body.drag = 0.5f;
-            Box(boatGo, 200, 120);
+            Box(boatGo, 200, 120).isTrigger = false;
             var boat = boatGo.AddComponent<Assets.Boat.Scripts.Boat>();
             boat.tBase = Go("Base", boatGo).transform;
             boat.tMast = Go("Mast", boatGo, 0, 60).transform;
@@ -444,6 +444,16 @@ namespace Example
             sin.shadow = Go("Shadow", boatGo, 0, -60);
             Pic(sin.shadow, "boat_shadow", 200, 30);
             cameraController.target = pointOfView.transform;
+            // Boat slides its point of view (gameCamera.width - 300) ahead in its own space; at half
+            // size the boat stays in the left part of the view, and what passes it leaves the view behind it.
+            // Set once its children are built, so that they and the parts fitted later are at half size too.
+            boatGo.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+
+            // The water's top and bottom edges: solid, at the edges of the fixed view, following the camera in x.
+            foreach (var side in new[] { 1, -1 })
+            {
+                Box(Go(side > 0 ? "WaterTop" : "WaterBottom", gameCamera.gameObject, 0, side * (384 + 50), 10), 8192, 100).isTrigger = false;
+            }
 
             var ship = Go("Ship").AddComponent<ShipController>();
             ship.boat = boat;

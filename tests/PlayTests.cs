@@ -78,6 +78,10 @@ namespace Tests
             Driver.Wait(3.2f);
             Driver.Drag(Game.Parts + "sail1", Game.Dock);
             Assert.True(Game.Active(C + "/Play"));
+            var fitted = new[] { "Base/model_base1", "Mast/model_mast1", "Sail/model_sail1" }
+                .Select(p => Driver.Find("MainGame/Field/Boat/" + p + "(Clone)").transform).ToList();
+            Assert.All(fitted, t => Assert.Equal(new Vector3(0.5f, 0.5f, 1), t.lossyScale));
+            Assert.Equal(new[] { 0f, 30f, 45f }, fitted.Select(t => t.position.y));
             Driver.Wait(3.2f);
             Assert.True(Game.Get<MainGame>("MainGame").IsPlay());
         }
@@ -133,6 +137,13 @@ namespace Tests
             Assert.Contains(tiles, x => System.Math.Abs(x - (cam + 512)) <= 1024);
             Driver.Swipe(0, 100);
             Assert.Equal(new Vector3(0, 625, 0), body.velocity);
+            // The water's top edge stops the boat inside the game camera's view; it steers back down.
+            Driver.Wait(2);
+            var y = body.transform.position.y;
+            Assert.True(y > 300 && y + 30 <= 384 && body.velocity.y == 0, "y " + y);
+            Driver.Swipe(0, -100);
+            Driver.Wait(0.5f);
+            Assert.True(body.transform.position.y < y - 100);
         }
 
         [Fact]

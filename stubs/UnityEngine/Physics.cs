@@ -83,16 +83,39 @@ namespace UnityEngine
 
         internal static void Reset() => touching.Clear();
 
-        // One physics step: bodies move, then pairs that start to overlap get OnTriggerEnter.
+        // Overlap with some depth: bounds that only touch do not count.
+        static bool Inside(Bounds a, Bounds b) =>
+            a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
+
+        // One physics step: bodies move, then pairs that start to overlap, one of them a trigger, get OnTriggerEnter.
         internal static void Step(float dt)
         {
+            var colliders = Host.Live<Collider>().Where(c => c.enabled).ToList();
+            var solid = colliders.Where(c => !c.isTrigger).ToList();
             foreach (var r in Host.Live<Rigidbody>())
             {
                 if (r.isKinematic) continue;
-                r.transform.position += r.velocity * dt;
+                var own = solid.Where(c => c.rigidbody == r).ToList();
+                var move = r.velocity * dt;
+                // Axis by axis: a step that would carry one of the body's solid colliders into another solid
+                // collider is not taken, and the velocity along that axis becomes 0.
+                for (var axis = 0; axis < 3; axis++)
+                {
+                    var step = Vector3.zero;
+                    step[axis] = move[axis];
+                    var blocked = own.Any(c => solid.Any(o => o.rigidbody != r && !Inside(c.bounds, o.bounds)
+                        && Inside(new Bounds(c.bounds.center + step, c.bounds.size), o.bounds)));
+                    if (!blocked)
+                    {
+                        r.transform.position += step;
+                        continue;
+                    }
+                    var v = r.velocity;
+                    v[axis] = 0;
+                    r.velocity = v;
+                }
                 r.velocity *= Math.Max(0, 1 - r.drag * dt);
             }
-            var colliders = Host.Live<Collider>().Where(c => c.enabled).ToList();
             var now = new HashSet<(int, int)>();
             var enter = new List<(Collider, Collider)>();
             foreach (var a in colliders)
@@ -102,7 +125,7 @@ namespace UnityEngine
                 var ba = a.bounds;
                 foreach (var b in colliders)
                 {
-                    if (b == a || b.rigidbody == body || !OverlapXY(ba, b.bounds)) continue;
+                    if (b == a || b.rigidbody == body || (!a.isTrigger && !b.isTrigger) || !OverlapXY(ba, b.bounds)) continue;
                     var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
                     if (now.Add(key) && !touching.Contains(key)) enter.Add((a, b));
                 }
