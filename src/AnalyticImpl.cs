@@ -29,7 +29,7 @@ public class AnalyticImpl : AnalyticsBase
 
 	public override void EndTimedEvent(string eventId, string[] keyVals)
 	{
-		FlurryAnalytics.Instance().LogTimedEvent(eventId, keyVals);
+		FlurryAnalytics.Instance().EndTimedEvent(eventId, keyVals);
 	}
 
 	public override void EndTimedEvent(string eventId)

@@ -70,6 +70,9 @@ public class OurAppPlanet : MonoBehaviour
 
     public void OnLocalize()
     {
+        // Bundle IDs can come with the language after Awake, so the link and the panel follow them.
+        url = GetUrl();
+        gameObject.SetActive(!string.IsNullOrEmpty(url));
         tmToParents.text = strToParents;
         tmPressMe.text = strPressMe;
     }

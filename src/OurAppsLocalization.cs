@@ -37,8 +37,7 @@ public class OurAppsLocalization : LocalizationBase<OurAppsLocalizationUnit>
         btnInstallPress.sprite = unit.btnInstallPressed;
         btnInstallUnpress.sprite = unit.btnInstallUnpressed;
 
-        // OurAppPlanet builds its url in Awake, so these IDs change the link only if Execute runs
-        // before that.
+        // OnLocalize builds the panel's url again from these IDs.
         ourAppPlanet.androidBundleID = unit.androidBundleId;
         ourAppPlanet.iosBundleID = unit.iosBundleId;
         ourAppPlanet.samsungBundleID = unit.samsungBundleId;

@@ -41,6 +41,11 @@ public class FlurryAnalytics
         Write("EndTimedEvent", eventId, null);
     }
 
+    public void EndTimedEvent(string eventId, string[] keyVals)
+    {
+        Write("EndTimedEvent", eventId, keyVals);
+    }
+
     /// <summary>
     /// Writes e.g. "Flurry: LogEvent session completed:3".
     /// </summary>

@@ -84,6 +84,16 @@ namespace Tests
             Assert.Equal(new[] { 0f, 30f, 45f }, fitted.Select(t => t.position.y));
             Driver.Wait(3.2f);
             Assert.True(Game.Get<MainGame>("MainGame").IsPlay());
+
+            // On a high-dpi screen the pages are narrower; the last one is still the end.
+            Game.ToBoat(() => Host.dpi = 300);
+            Game.Get<Main>("Main").StartLevel(0, 0);
+            var root = Game.Get<Transform>(Game.Parts.TrimEnd('/'));
+            foreach (var page in new[] { -876f, -1752f, -1752f })
+            {
+                Slide(-300);
+                Assert.Equal(page, root.localPosition.x, 2);
+            }
         }
 
         [Fact]
@@ -133,6 +143,8 @@ namespace Tests
             Assert.Equal(Driver.Find("MainGame/Field/Boat/PointOfView").transform.position.x, cam);
             var tiles = Driver.Find("MainGame/Field/Background").transform.Cast<Transform>().Select(t => t.position.x).ToList();
             Assert.True(cam > 2048 && tiles.Max() > 2048, string.Join(",", tiles));
+            tiles.Sort();
+            Assert.True(tiles[1] - tiles[0] == 2048 && tiles[2] - tiles[1] == 2048, string.Join(",", tiles));
             Assert.Contains(tiles, x => System.Math.Abs(x - (cam - 512)) <= 1024);
             Assert.Contains(tiles, x => System.Math.Abs(x - (cam + 512)) <= 1024);
             Driver.Swipe(0, 100);
@@ -219,6 +231,10 @@ namespace Tests
             Driver.Wait(1);
             Assert.True(Game.Active("Gui/Game/Training/Arrow") && Body.isKinematic);
             Driver.Wait(1.5f);
+            // A wrong swipe, then a tap: the tap is no swipe.
+            Driver.Swipe(0, -100);
+            Driver.Tap("Gui/Game/Training/Swipe");
+            Assert.True(Game.Active("Gui/Game/Training/Swipe"));
             Driver.Swipe(300, 0);
             Assert.True(Body.velocity.x > 0);
             Sail("voice_f0", "game_f0(Clone)");
@@ -236,6 +252,28 @@ namespace Tests
             Assert.Equal("Обучение", Game.Get<TextMeshSet>("Gui/Menu/EndGame/Label").textmeshes[0].text);
             Assert.False(Game.Active(Hand) || Game.Active("Gui/Game/Training/Swipe"), "the hand and its helpers are off");
             Assert.Equal(0, Driver.Find("MainGame/Level").transform.childCount);
+        }
+
+        [Fact]
+        public void TrainingHintsTheNextPickupWhenTheHintedOneIsMissed()
+        {
+            // Closer spacing puts two f0 on the water at once; the boat sails past the first.
+            Scenes.Settings.Add("LevelController.spacing=0.2");
+            try { Game.ToBoat(); } finally { Scenes.Settings.Clear(); }
+            Game.FitBoat();
+            Driver.Call(C, "Play");
+            Driver.Wait(2.5f);
+            Driver.Swipe(300, 0);
+            var f0 = new System.Collections.Generic.List<GameObject>();
+            bool hinted = false;
+            for (int i = 0; i < 300 && (f0.Count < 2 || f0[1]); i++)
+            {
+                f0.AddRange(Driver.Find("MainGame/Level").transform.Cast<Transform>()
+                    .Where(t => t.name == "game_f0(Clone)" && !f0.Contains(t.gameObject)).Select(t => t.gameObject));
+                hinted |= f0.Count > 1 && !f0[0] && f0[1] && Game.Active("Gui/Game/Training/Arrow");
+                Host.Step(Driver.Frame);
+            }
+            Assert.True(hinted, "the second f0 is hinted once the first is gone");
         }
     }
 }

@@ -98,6 +98,8 @@ namespace Tests
             Assert.False(Locked(1, 2));
             Assert.Equal(new[] { 0, 0 }, Game.Field<int[]>(MenuTests.Boat("2,1,3"), "unlockedLevels"));
             Assert.Equal(new[] { 2, 1 }, Game.Field<int[]>(MenuTests.Boat("00100100"), "unlockedLevels"));
+            // A mask longer than the levels: the flags past the end stand for the last level.
+            Assert.Equal(new[] { 2, 3 }, Game.Field<int[]>(MenuTests.Boat("0010010001"), "unlockedLevels"));
         }
 
         static (int, int) LastOpened(System.Action save)

@@ -51,6 +51,9 @@ public class ScreenTests
         }
         Assert.Equal("bird_atlas0 bird_atlas0.5 fish0 fish1 fish2 water0 water1 wave0 wave1", string.Join(" ", seen));
         Assert.Equal(-(Time.time / 30) % 1, water.mainTextureOffset.x, 5);
+        Game.Get<AtlasAnimation>(F + "Bird").UpdateFrames(true);
+        Driver.Wait(0.5f);
+        Assert.False(Game.Logged("Error"));
 
         var sin = Game.Get<SinOnSpeed>(F + "Boat/Body");
         var wave = Mathf.Sin(Game.Field<float>(sin, "time") / 0.3f);

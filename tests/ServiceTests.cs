@@ -57,6 +57,13 @@ public class ServiceTests
         Driver.Key("Escape");
         Driver.Wait(0.5f);
         Assert.Equal("scene_logo_2x", Application.loadedLevelName);
+
+        // The bundle IDs come with the language: a panel saved without them still shows and installs.
+        Scenes.Settings.Add("OurAppPlanet.androidBundleID=");
+        try { MenuTests.Boat(); } finally { Scenes.Settings.Clear(); }
+        Assert.True(Game.Active(Planet));
+        Driver.Call(Planet, "TryShowInstall");
+        Logged("OpenURL: market://details?id=com.example.planet");
     }
 
     [Fact]
@@ -87,7 +94,8 @@ public class ServiceTests
         Analytics.LogEvent("b", "k:v");
         Analytics.LogTimedEvent("c");
         Analytics.EndTimedEvent("c");
-        Assert.Equal(new[] { "Flurry: LogEvent a", "Flurry: LogEvent b k:v", "Flurry: LogTimedEvent c", "Flurry: EndTimedEvent c" },
+        Analytics.analytics.EndTimedEvent("d", new[] { "k:v" });
+        Assert.Equal(new[] { "Flurry: LogEvent a", "Flurry: LogEvent b k:v", "Flurry: LogTimedEvent c", "Flurry: EndTimedEvent c", "Flurry: EndTimedEvent d k:v" },
             Host.Log.Where(l => l.StartsWith("Flurry")));
     }
 
@@ -176,11 +184,17 @@ public class ServiceTests
         demo.toMarket = new GameObject("mk").AddComponent<TextMeshSet>();
         demo.units = new UnityEngine.Object[] { new TextAsset("catalog=C1") { name = "t_ru" }, new TextAsset("catalog=C2\nbuy=B\ndownload=D") { name = "t_EN" } };
         demo.Execute("en");
+        demo.Execute("de");
         Assert.Equal("C2 B", demo.toCatalog.text + " " + demo.toMarket.text);
         demo.isFree = true;
         Host.RegisterResource("Texts/t_en", new TextAsset("catalog=R\ndownload=RD"));
         demo.ReplaceUnitsOnPaths(new[] { "Texts/t_ru", "Texts/t_en" });
         demo.Execute("EN");
         Assert.Equal("R RD", demo.toCatalog.text + " " + demo.toMarket.text);
+        var market = demo.toMarket;
+        demo.toMarket = null;
+        Host.RegisterResource("Texts/t_ru", new TextAsset("catalog=C3"));
+        demo.Execute("ru");
+        Assert.Equal("C3 RD", demo.toCatalog.text + " " + market.text);
     }
 }

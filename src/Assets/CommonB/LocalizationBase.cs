@@ -16,9 +16,9 @@ namespace Assets.CommonB
         {
             // Non-empty pathToUnits takes precedence over assigned units.
             UNIT newUnit = this.GetUnit(language);
+            // Skipped when no unit's name or path ends with the language, or when units is null.
+            if (newUnit != null)
             {
-                // Receives null when no assigned unit's name ends with the language, or when units
-                // is null.
                 this.Execute(newUnit);
             }
 

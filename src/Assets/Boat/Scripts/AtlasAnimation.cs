@@ -39,10 +39,10 @@ namespace Assets.Boat.Scripts
                 // shorter atlas later in the array would index past its rects.
                 framesInAtlas = atlases[0].rects.Length;
 
+                // Counted afresh, so calling UpdateFrames again does not count the frames twice.
+                framesCount = 0;
                 for (int i = 0; i < atlases.Length; i++)
                 {
-                    // Adds to the existing total, so calling UpdateFrames again counts the frames
-                    // twice.
                     framesCount += atlases[i].rects.Length;
                 }
             }

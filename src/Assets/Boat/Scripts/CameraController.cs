@@ -45,9 +45,9 @@ namespace Assets.Boat.Scripts
 
         public void Reset()
         {
-            fields[0].transform.position = Vector3.zero;
+            fields[1].transform.position = Vector3.zero;
             // Tiles are assumed to be 2048 units wide, placed at -2048, 0 and 2048.
-            fields[1].transform.position = new Vector3(-2048, 0, 0);
+            fields[0].transform.position = new Vector3(-2048, 0, 0);
             fields[2].transform.position = new Vector3(2048, 0, 0);
         }
 
@@ -56,14 +56,14 @@ namespace Assets.Boat.Scripts
             Vector3 cameraPosition = Camera.main.transform.position;
             cameraPosition.x = target.position.x;
             Camera.main.transform.position = cameraPosition;
-            // When the camera passes the right tile's origin, the leftmost tile jumps 4096 (two
+            // When the camera passes the right tile's origin, the leftmost tile jumps 6144 (three
             // widths) to the far right and the array rotates, keeping the order left, centre,
             // right.
             if (cameraPosition.x > fields[2].position.x)
             {
                 // Only one tile is recycled per frame, so a jump of more than a tile's width in
                 // one frame leaves a gap until later frames catch up.
-                fields[0].position += Vector3.right * 4096;
+                fields[0].position += Vector3.right * 6144;
                 Transform last = fields[0];
                 fields[0] = fields[1];
                 fields[1] = fields[2];
@@ -71,7 +71,7 @@ namespace Assets.Boat.Scripts
             }
             else if (cameraPosition.x < fields[0].position.x)
             {
-                fields[2].position -= Vector3.right * 4096;
+                fields[2].position -= Vector3.right * 6144;
                 Transform last = fields[2];
                 fields[2] = fields[1];
                 fields[1] = fields[0];

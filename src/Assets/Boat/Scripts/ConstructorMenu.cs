@@ -465,10 +465,9 @@ namespace Assets.Boat.Scripts
 
             float currentX = itemRoot.transform.localPosition.x;
 
-            // Thresholds are fixed: left stops when near 0, right stops past -2000, whatever the
-            // camera width.
+            // Left stops when near 0, right when near the sail page at -2 × width.
             if (side == ScrolSide.Left && currentX > -10) return false;
-            if (side == ScrolSide.Right && currentX < -2000) return false;
+            if (side == ScrolSide.Right && currentX < 10 - flexibleCamera.width * 2) return false;
 
             float width = flexibleCamera.width * (side == ScrolSide.Left ? 1 : -1);
             ScrollBy(width);

@@ -535,8 +535,8 @@ namespace Assets.Boat.Scripts
             var groupStart = groups.Where((value, index) => index < groupIndex).Sum(value => value);
             if (levelIndex >= groups[groupIndex])
             {
-                // An out-of-range level returns the group's last local index, not a flat index.
-                return groups[groupIndex] - 1;
+                // An out-of-range level gives the group's last level.
+                return groupStart + groups[groupIndex] - 1;
             }
             return groupStart + levelIndex;
         }
@@ -548,7 +548,7 @@ namespace Assets.Boat.Scripts
         {
             var start = 0;
             int group;
-            for (group = 0; group < groups.Length && start + groups[group] <= flatLevelIndex; start += groups[group], group++)
+            for (group = 0; group < groups.Length - 1 && start + groups[group] <= flatLevelIndex; start += groups[group], group++)
             {
             }
             groupIndex = group;
@@ -557,11 +557,10 @@ namespace Assets.Boat.Scripts
             {
                 temp = 0;
             }
-            // A flat index past the end stops at groups.Length, so this read needs at least one
-            // valid group first.
+            // A flat index past the end stops at the last group's last level.
             if (temp >= groups[group])
             {
-                temp = groups[group];
+                temp = groups[group] - 1;
             }
             levelIndex = temp;
         }

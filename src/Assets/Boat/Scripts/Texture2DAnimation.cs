@@ -17,6 +17,11 @@ namespace Assets.Boat.Scripts {
 
         }
 
+        private void OnDestroy() {
+            // The copy made in Awake belongs to this object alone.
+            Destroy(material);
+        }
+
         private void Update() {
             if (frames.Length > 0) {
                 time += Time.deltaTime;

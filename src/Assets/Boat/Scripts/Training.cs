@@ -374,11 +374,12 @@ namespace Assets.Boat.Scripts
             bool firstShow = true;
             while (levelController.GetLastTakenMnemonic() != mnemonic )
             {
+                // The subject that Hint points at first: the oldest with this mnemonic.
+                GameObject nearestSubject = levelController.GetObjectWithMnemonic(mnemonic);
                 yield return StartCoroutine(Hint(mnemonic, dinst, firstShow));
                 firstShow = false;
-                GameObject nearestSubject = levelController.GetNearestSubjectByMnemonic(mnemonic);
-                // Waits for the current subject to vanish before the next round, so one pickup is
-                // never hinted twice.
+                // Waits for that subject to vanish before the next round, so one pickup is never
+                // hinted twice.
                 while (nearestSubject)
                 {
                     yield return null;

@@ -49,6 +49,8 @@ namespace Assets.Boat.Scripts
             if (pressed )
             {
                 startPosition = position;
+                // Each press starts a new gesture, so an earlier swipe's drag does not count.
+                dragged = false;
             }
             if (!pressed && dragged)
             {

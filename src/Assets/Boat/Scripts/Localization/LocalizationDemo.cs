@@ -12,17 +12,16 @@ namespace Assets.Boat.Scripts.Localization
 
 		public override void Execute(TextAsset unit)
 		{
-			// Returns only when both targets are missing; if just one is set, the assignment to
-			// the other still runs.
+			// Returns only when both targets are missing; a single one is set on its own.
 			if (!toCatalog && !toMarket)
 			{
 				return;
 			}
 			var reader = new KeyValueReader();
 			reader.Parse(unit.text);
-			toCatalog.text = reader["catalog"];
+			if (toCatalog) toCatalog.text = reader["catalog"];
 			// Shows the "download" text when isFree is set and the "buy" text otherwise.
-			toMarket.text = reader[isFree ? "download" : "buy"];
+			if (toMarket) toMarket.text = reader[isFree ? "download" : "buy"];
 		}
 	}
 }
