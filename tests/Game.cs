@@ -30,6 +30,7 @@ namespace Tests
             Analytics.analytics = null;
             IKP.Instance.SignOut();
             Scenes.Demo = false;
+            Scenes.Settings.Clear();
             if (setup != null)
             {
                 setup();

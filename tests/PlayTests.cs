@@ -258,8 +258,7 @@ namespace Tests
         public void TrainingHintsTheNextPickupWhenTheHintedOneIsMissed()
         {
             // Closer spacing puts two f0 on the water at once; the boat sails past the first.
-            Scenes.Settings.Add("LevelController.spacing=0.2");
-            try { Game.ToBoat(); } finally { Scenes.Settings.Clear(); }
+            Game.ToBoat(() => Scenes.Settings.Add("LevelController.spacing=0.2"));
             Game.FitBoat();
             Driver.Call(C, "Play");
             Driver.Wait(2.5f);

@@ -59,8 +59,7 @@ public class ServiceTests
         Assert.Equal("scene_logo_2x", Application.loadedLevelName);
 
         // The bundle IDs come with the language: a panel saved without them still shows and installs.
-        Scenes.Settings.Add("OurAppPlanet.androidBundleID=");
-        try { MenuTests.Boat(); } finally { Scenes.Settings.Clear(); }
+        MenuTests.Boat(null, () => Scenes.Settings.Add("OurAppPlanet.androidBundleID="));
         Assert.True(Game.Active(Planet));
         Driver.Call(Planet, "TryShowInstall");
         Logged("OpenURL: market://details?id=com.example.planet");
