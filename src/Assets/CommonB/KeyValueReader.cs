@@ -26,17 +26,17 @@ namespace Assets.CommonB
             string line;
             while ((line = stringReader.ReadLine()) != null)
             {
-                int num = line.IndexOf('=');
+                int index = line.IndexOf('=');
                 string key;
                 string value;
-                if (num == -1)
+                if (index == -1)
                 {
                     key = (value = line);
                 }
                 else
                 {
-                    key = line.Substring(0, num);
-                    value = line.Substring(num + 1);
+                    key = line.Substring(0, index);
+                    value = line.Substring(index + 1);
                 }
                 key = key.Trim();
                 if (!string.IsNullOrEmpty(key) && !this.dictionary.ContainsKey(key))

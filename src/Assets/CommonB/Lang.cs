@@ -27,37 +27,37 @@ namespace Assets.CommonB
                 if (this.textAsset)
                 {
                     StringReader stringReader = new StringReader(this.textAsset.text);
-                    string text;
-                    while ((text = stringReader.ReadLine()) != null)
+                    string line;
+                    while ((line = stringReader.ReadLine()) != null)
                     {
-                        int num = text.IndexOf('=');
-                        string text2;
-                        string text3;
-                        if (num == -1)
+                        int index = line.IndexOf('=');
+                        string key;
+                        string value;
+                        if (index == -1)
                         {
                             // A line without '=' maps to itself: "Play" gives key and value
                             // "Play".
-                            text2 = (text3 = text);
+                            key = (value = line);
                         }
                         else
                         {
                             // Splits at the first '=' only, so values may contain '='.
-                            text2 = text.Substring(0, num);
-                            text3 = text.Substring(num + 1, text.Length - num - 1);
+                            key = line.Substring(0, index);
+                            value = line.Substring(index + 1, line.Length - index - 1);
                         }
-                        text2 = text2.Trim();
-                        if (!string.IsNullOrEmpty(text2))
+                        key = key.Trim();
+                        if (!string.IsNullOrEmpty(key))
                         {
                             // The first occurrence of a key wins; later duplicates are ignored.
-                            if (!this.dictionary.ContainsKey(text2))
+                            if (!this.dictionary.ContainsKey(key))
                             {
-                                text3 = text3.Trim();
+                                value = value.Trim();
                                 // A literal backslash-n in the file becomes a real line break.
-                                if (text3.Contains("\\n"))
+                                if (value.Contains("\\n"))
                                 {
-                                    text3 = text3.Replace("\\n", "\n");
+                                    value = value.Replace("\\n", "\n");
                                 }
-                                this.dictionary.Add(text2, text3);
+                                this.dictionary.Add(key, value);
                             }
                         }
                     }
