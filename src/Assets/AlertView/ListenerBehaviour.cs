@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.AlertView
@@ -26,7 +25,5 @@ namespace Assets.AlertView
 			}
 
 		}
-
-		static Dictionary<string, int> fw;
     }
 }

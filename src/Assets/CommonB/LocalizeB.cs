@@ -18,13 +18,13 @@ namespace Assets.CommonB
 
         private void OnLocalize()
         {
-            if ((UnityEngine.Object)this.lang == null)
+            if (this.lang == null)
             {
                 return;
             }
             // Without a TextMeshSet on the same object, nothing is set.
             TextMeshSet tms = GetComponent<TextMeshSet>();
-            if ((UnityEngine.Object)tms != null)
+            if (tms != null)
             {
                 tms.text = this.lang.Get(this.key);
             }

@@ -20,9 +20,5 @@ namespace Assets.Boat.Scripts
 
         public GameObject sinking;
         public GameObject rescued;
-
-        public Ant()
-        {
-        }
     }
 }
