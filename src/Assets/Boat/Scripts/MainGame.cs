@@ -38,7 +38,7 @@ namespace Assets.Boat.Scripts {
         /// Each entry holds a component frozen by StopAllAnimations and the action that restarts
         /// it. The list is emptied only by PlayAllAnimations.
         /// </summary>
-        private List<SP> stoppedAnimations = new List<SP>();
+        private List<StoppedAnimation> stoppedAnimations = new List<StoppedAnimation>();
         public Transform fieldRoot;
         
         
@@ -340,7 +340,7 @@ namespace Assets.Boat.Scripts {
             var animations = fieldRoot.GetComponentsInChildren<T>();
             foreach (var animation in animations) {
                 stop(animation);
-                stoppedAnimations.Add(new SP(animation, play));
+                stoppedAnimations.Add(new StoppedAnimation(animation, play));
             }
         }
 
@@ -373,11 +373,11 @@ namespace Assets.Boat.Scripts {
         /// A frozen component paired with its restart action. Play skips targets that have been
         /// destroyed, because Unity's bool check on a destroyed object returns false.
         /// </summary>
-        private class SP {
+        private class StoppedAnimation {
             private Component _target;
             private Action<Component> _play;
 
-            public SP(Component target, Action<Component> play) {
+            public StoppedAnimation(Component target, Action<Component> play) {
                 _target = target;
                 _play = play;
             }
