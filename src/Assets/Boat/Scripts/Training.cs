@@ -369,18 +369,18 @@ namespace Assets.Boat.Scripts
         /// <summary>
         /// Repeats the hint until the pickup is taken; only the first round pauses the game.
         /// </summary>
-        private System.Collections.IEnumerator LoopHintUntilTake(string mnemonic, float dinst)
+        private System.Collections.IEnumerator LoopHintUntilTake(string mnemonic, float distanceByX)
         {
             bool firstShow = true;
             while (levelController.GetLastTakenMnemonic() != mnemonic )
             {
                 // The subject that Hint points at first: the oldest with this mnemonic.
-                GameObject nearestSubject = levelController.GetObjectWithMnemonic(mnemonic);
-                yield return StartCoroutine(Hint(mnemonic, dinst, firstShow));
+                GameObject hintedSubject = levelController.GetObjectWithMnemonic(mnemonic);
+                yield return StartCoroutine(Hint(mnemonic, distanceByX, firstShow));
                 firstShow = false;
                 // Waits for that subject to vanish before the next round, so one pickup is never
                 // hinted twice.
-                while (nearestSubject)
+                while (hintedSubject)
                 {
                     yield return null;
                 }
@@ -402,14 +402,14 @@ namespace Assets.Boat.Scripts
             //Set force to right
             StartCoroutine(AddForce(new Vector3(600f, 0, 0)));
             //Hint to f0 until take
-            float dinst = gameFlexibleCamera.width * 0.8f;
-            yield return StartCoroutine(LoopHintUntilTake("f0", dinst));
+            float distanceByX = gameFlexibleCamera.width * 0.8f;
+            yield return StartCoroutine(LoopHintUntilTake("f0", distanceByX));
             //wait until appear ant
-            yield return StartCoroutine(WaitObject("ant", dinst));
+            yield return StartCoroutine(WaitObject("ant", distanceByX));
             //tap to ant
             yield return StartCoroutine(TapToObject("ant"));
             //hint to f1 until take
-            yield return StartCoroutine(LoopHintUntilTake("f1", dinst));
+            yield return StartCoroutine(LoopHintUntilTake("f1", distanceByX));
             //From now the training should be completed
             hand.Stop();
             HelpersOff();

@@ -40,18 +40,18 @@ namespace Assets.Boat.Scripts
         private IEnumerator TrailFixer()
         {
             TrailRenderer trailRenderer = trail.GetComponent<TrailRenderer>();
-            bool cond = false;
+            bool restorePending = false;
             while (true)
             {
-                if (cond)
+                if (restorePending)
                 {
                     trailRenderer.time = 5;
-                    cond = false;
+                    restorePending = false;
                 }
                 // Waits one frame before restoring, so the zero time clears the old points first.
                 if (trail.activeSelf && trailRenderer.time == 0)
                 {
-                    cond = true;
+                    restorePending = true;
                 }
                 yield return null;
             }
@@ -140,12 +140,12 @@ namespace Assets.Boat.Scripts
             }
         }
 
-        public void TapOn(Vector3 pos, Transform cameraTransform)
+        public void TapOn(Vector3 pos, Transform target)
         {
             Play(pos, pos, false);
             // Sticks the hand to the target in world space; when the target is destroyed the hand
             // stops itself.
-            StartCoroutine(Spy(cameraTransform.position, cameraTransform));
+            StartCoroutine(Spy(target.position, target));
         }
 
         private IEnumerator Spy(Vector3 targetInitPos, Transform target)
