@@ -89,7 +89,7 @@ namespace Assets.Boat.Scripts
             localPosition.x = -flexibleCamera.width / 2;   //то все ибо центр в координатах сдвинут в право на половину ширины
             itemAnchor.localPosition = localPosition;
 
-            float schrit = flexibleCamera.width / 5;
+            float step = flexibleCamera.width / 5;
             int countItems = 0;
             foreach (ConstructorItem item in items)
             {
@@ -101,17 +101,15 @@ namespace Assets.Boat.Scripts
 
             // Fewer than five visible items are centred: with width 1000 the step is 200, and 3
             // items start at 500 - 300 = 200, giving centres at 300, 500 and 700.
-            float startPos = countItems < 5 ? flexibleCamera.width / 2 - countItems * schrit / 2 : 0;   //то все ибо центр в координатах сдвинут в право на половину ширины
+            float startPos = countItems < 5 ? flexibleCamera.width / 2 - countItems * step / 2 : 0;   //то все ибо центр в координатах сдвинут в право на половину ширины
 
-            int itemIndex = 0;
             //Для каждой кнопки из условия надо ее выровнять
             foreach (ConstructorItem item in this.items)
             {
                 if (item.gameObject.activeSelf)
                 {
-                    item.transform.localPosition = new Vector3(startPos + schrit / 2, 0, 0);
-                    startPos += schrit;
-                    itemIndex++;
+                    item.transform.localPosition = new Vector3(startPos + step / 2, 0, 0);
+                    startPos += step;
                 }
             }
         }
@@ -379,10 +377,10 @@ namespace Assets.Boat.Scripts
                 BoatPart part = this.parts[i];
                 if (part.boatPartType == partType)
                 {
-                    float gloalPosition = itemRoot.transform.localPosition.x + items[i].transform.localPosition.x;
+                    float globalPosition = itemRoot.transform.localPosition.x + items[i].transform.localPosition.x;
                     // Visible when the item's x, shifted by the scroll offset, falls between 0 and
                     // the camera width.
-                    if (gloalPosition >= 0 && gloalPosition <= flexibleCamera.width)
+                    if (globalPosition >= 0 && globalPosition <= flexibleCamera.width)
                     {
                         return true;
                     }
