@@ -14,7 +14,7 @@ namespace Assets.Boat.Scripts
 			var mesh = new Mesh();
 
 			var vertices = new Vector3[4];
-			var texture = new Rect(0, 0, 1, 1);
+			var uvRect = new Rect(0, 0, 1, 1);
 
 			var halfW = source.width / 2f;
 			var halfH = source.height / 2f;
@@ -29,10 +29,10 @@ namespace Assets.Boat.Scripts
 
 			Vector2[] uv =
 			{
-				new Vector2(texture.xMin, texture.yMin),
-				new Vector2(texture.xMin, texture.yMax),
-				new Vector2(texture.xMax, texture.yMax),
-				new Vector2(texture.xMax, texture.yMin)
+				new Vector2(uvRect.xMin, uvRect.yMin),
+				new Vector2(uvRect.xMin, uvRect.yMax),
+				new Vector2(uvRect.xMax, uvRect.yMax),
+				new Vector2(uvRect.xMax, uvRect.yMin)
 			};
 
 			mesh.vertices = vertices;

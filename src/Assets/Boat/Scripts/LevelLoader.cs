@@ -201,10 +201,8 @@ namespace Assets.Boat.Scripts
             var index = line.IndexOf('=');
             if (index != -1)
             {
-                var key1 = line.Substring(0, index);
-                var value1 = line.Substring(index + 1, line.Length - index - 1);
-                key = key1.Trim();
-                value = value1.Trim();
+                key = line.Substring(0, index).Trim();
+                value = line.Substring(index + 1, line.Length - index - 1).Trim();
                 return true;
             }
 

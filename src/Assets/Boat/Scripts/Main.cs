@@ -256,8 +256,8 @@ namespace Assets.Boat.Scripts
             }
             else
             {
-                var lastOpenedLevelFlat2 = prefs.GetString(LAST_OPENED_LEVEL, string.Empty);
-                var strs = lastOpenedLevelFlat2.Split(new[] { ':' });
+                var lastOpenedLevelText = prefs.GetString(LAST_OPENED_LEVEL, string.Empty);
+                var strs = lastOpenedLevelText.Split(new[] { ':' });
                 if (strs.Length == 2)
                 {
                     int _level;
