@@ -80,13 +80,13 @@ namespace Assets.Boat.Scripts.UI
         {
             payLock = locked;
             // Paid-locked buttons are drawn at half opacity.
-            float r = locked ? 0.5f : 1f;
+            float alpha = locked ? 0.5f : 1f;
             foreach (Renderer renderer in renderers)
             {
                 // Reading renderer.material gives each button its own material instance, so other
                 // buttons keep their alpha.
                 Color col = renderer.material.color;
-                col.a = r;
+                col.a = alpha;
                 renderer.material.color = col;
             }
         }
